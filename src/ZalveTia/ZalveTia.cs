@@ -77,7 +77,8 @@ namespace De.Lantavo.Ipc {
                             LantavoNamedPipeHelpers.WriteAll(Pipe, mem.ToArray());
                         }
                         Pipe.Flush();
-                        Pipe.WaitForPipeDrain();
+                        if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                            Pipe.WaitForPipeDrain();
                     }
                 }
             }
@@ -191,7 +192,7 @@ namespace De.Lantavo.Ipc {
         [Common.LantavoTraceEntryExit]
         private void ReadingConsumerThreadAction()
         {
-            while (!_receivedItems.IsAddingCompleted)
+            while (!_receivedItems.IsCompleted)
             {
                 try
                 {
