@@ -180,7 +180,8 @@ namespace De.Lantavo.Ipc.Tests
             Assert.Equal("disk full", Assert.IsType<IOException>(receivedError.InnerException).Message);
             Assert.Equal(data, received.OfType<LantavoIpcReplyGraphicsData>().Single().Data);
             Assert.Equal(3, received.OfType<LantavoIpcReplySizeDetect>().Single().FileDetail.TotalNumberOfPages);
-            Assert.Equal("Info=" + sent[15].Info + ", Progress=0.25", received[15].ToString());
+            var progress = received.OfType<LantavoIpcReplyProgress>().Single();
+            Assert.Equal("Info=" + progress.Info + ", Progress=0.25", progress.ToString());
             Assert.Contains("Size detect: File a.pdf, Type Pdf, 3 pages", Traced(() => new LantavoIpcReplySizeDetect(fileDetail, true, Guid.NewGuid(), null)));
         }
 
@@ -313,8 +314,11 @@ namespace De.Lantavo.Ipc.Tests
             // hold the first message until the drop is reported, so that the others wait in the queue
             ends.Client.DataReceived += (sender, e) =>
             {
-                dropped.Wait(Timeout);
-                Thread.Sleep(200);
+                if (!dropped.IsSet)
+                {
+                    dropped.Wait(Timeout);
+                    Thread.Sleep(200);
+                }
             };
             var sent = new LantavoIpcCommandBase[]
             {
