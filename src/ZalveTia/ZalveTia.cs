@@ -20,7 +20,7 @@ namespace De.Lantavo.Ipc {
 
         private Thread _readingConsumerThread;
 
-        private readonly NetDataContractSerializer _dcs = new NetDataContractSerializer();
+        private readonly NetDataContractSerializer _dcs = new NetDataContractSerializer { Binder = new LantavoIpcSerializationBinder() };
 
         private readonly BlockingCollection<LantavoDataReceivedEventArgs>
             _receivedItems = new BlockingCollection<LantavoDataReceivedEventArgs>(RECEIVED_ITEMS_BOUNDED_CAPACITY);

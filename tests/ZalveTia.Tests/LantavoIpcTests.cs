@@ -80,6 +80,9 @@ namespace De.Lantavo.Ipc.Tests
                 Client.PipeReadWriteError += (sender, e) => ClientErrors.Add(e);
                 Client.StartListeningThread();
                 Assert.True(connected.Wait(Timeout));
+                // the client sends only once its own end is connected, which it is when it has read
+                Server.SendCommand(new LantavoIpcCommandInterruptGff(Guid.NewGuid()));
+                Next(ClientReceived);
             }
 
             public void Dispose()
@@ -340,6 +343,7 @@ namespace De.Lantavo.Ipc.Tests
         [Theory]
         [InlineData("<a", typeof(XmlException))]
         [InlineData("not a command", typeof(SerializationException))]
+        [InlineData("<a z:Type=\"System.Text.StringBuilder\" z:Assembly=\"0\" xmlns:z=\"http://schemas.microsoft.com/2003/10/Serialization/\"/>", typeof(SerializationException))]
         public void AFrameThatIsNotACommandRaisesAPipeErrorWithItsCause(string frame, Type cause)
         {
             var pipeId = NewPipeId();
@@ -352,6 +356,26 @@ namespace De.Lantavo.Ipc.Tests
                 peer.Connect((int)Timeout.TotalMilliseconds);
                 peer.WriteAll(Encoding.UTF8.GetBytes(frame));
                 Assert.IsType(cause, Next(errors).Error);
+            }
+        }
+
+        [Theory]
+        [InlineData(2)]  // within the length
+        [InlineData(10)] // within the 100 bytes that the length announces
+        public void APeerThatClosesWithinAFrameRaisesAPipeErrorWithAnIOException(int bytesSent)
+        {
+            var pipeId = NewPipeId();
+            var errors = new BlockingCollection<LantavoIpcErrorEventArgs>();
+            using (var server = new LantavoIpcServer())
+            {
+                server.PipeReadWriteError += (sender, e) => errors.Add(e);
+                server.Start(ChildThatDoesNotConnect, pipeId, ItsArguments);
+                using (var peer = new NamedPipeClientStream(".", pipeId, PipeDirection.InOut))
+                {
+                    peer.Connect((int)Timeout.TotalMilliseconds);
+                    peer.Write(BitConverter.GetBytes(100).Concat(new byte[100]).ToArray(), 0, bytesSent);
+                }
+                Assert.IsType<IOException>(Next(errors).Error);
             }
         }
 

@@ -15,7 +15,11 @@ namespace De.Lantavo.Ipc
                 throw new ArgumentNullException("pipe");
             }
             var sizeBuf = new byte[4];
-            ReadAllBytes(pipe, sizeBuf);
+            var sizeRead = ReadAllBytes(pipe, sizeBuf);
+            if (sizeRead != 0 && sizeRead < sizeBuf.Length)
+            {
+                throw new IOException("Pipe closed within a message length.");
+            }
             var length = BitConverter.ToInt32(sizeBuf, 0);
             if (length < 0)
             {
@@ -41,9 +45,9 @@ namespace De.Lantavo.Ipc
                     break;
                 }
             }
-            if (received < ret.Length)
+            if (received < length)
             {
-                Array.Resize(ref ret, received);
+                throw new IOException("Pipe closed within a message.");
             }
             return ret;
         }
@@ -64,7 +68,7 @@ namespace De.Lantavo.Ipc
             pipe.Write(data, 0, data.Length);
         }
 
-        static void ReadAllBytes(this PipeStream pipe, byte[] data)
+        static int ReadAllBytes(this PipeStream pipe, byte[] data)
         {
             var fullLength = 0;
             var toRead = data.Length;
@@ -75,6 +79,7 @@ namespace De.Lantavo.Ipc
                 fullLength += readNow;
                 toRead -= readNow;
             } while ((toRead > 0) && (readNow != 0) && (pipe.IsConnected));
+            return fullLength;
         }
     }
 }
