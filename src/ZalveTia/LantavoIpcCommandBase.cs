@@ -46,7 +46,7 @@ namespace De.Lantavo.Ipc
 
         public override string ToString()
         {
-            return LantavoNewToolsPortable.ExceptionFormat("Info={0}", Info);
+            return LantavoNewToolsPortable.InvariantFormat("Info={0}", Info);
         }
     }
 }

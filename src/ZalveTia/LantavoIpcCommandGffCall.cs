@@ -51,7 +51,7 @@ namespace De.Lantavo.Ipc
 
         public override string ToString()
         {
-            return base.ToString() + Common.LantavoNewToolsPortable.ExceptionFormat(", InputSetupString={0}, OutputSetupString={1}, PreviewDataWidth={2}",
+            return base.ToString() + Common.LantavoNewToolsPortable.InvariantFormat(", InputSetupString={0}, OutputSetupString={1}, PreviewDataWidth={2}",
                 InputSetupString,
                 OutputSetupString,
                 PreviewDataWidth);

@@ -38,7 +38,7 @@ namespace De.Lantavo.Ipc
 
         public override string ToString()
         {
-            return base.ToString() + Common.LantavoNewToolsPortable.ExceptionFormat(", InputSetupString={0}, OutputSetupString={1}",
+            return base.ToString() + Common.LantavoNewToolsPortable.InvariantFormat(", InputSetupString={0}, OutputSetupString={1}",
                 InputSetupString,
                 OutputSetupString);
         }

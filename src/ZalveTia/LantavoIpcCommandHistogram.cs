@@ -48,7 +48,7 @@ namespace De.Lantavo.Ipc
 
         public override string ToString()
         {
-            return base.ToString() + LantavoNewToolsPortable.ExceptionFormat(", InputFile={0}, FileType={1}, PageIndex={2}, Rectangle={3}, Resolution={4}, ImageDataFormat={5}",
+            return base.ToString() + LantavoNewToolsPortable.InvariantFormat(", InputFile={0}, FileType={1}, PageIndex={2}, Rectangle={3}, Resolution={4}, ImageDataFormat={5}",
                 InputFile,
                 FileType,
                 PageIndex,

@@ -46,7 +46,7 @@ namespace De.Lantavo.Ipc
 
         public override string ToString()
         {
-            return base.ToString() + LantavoNewToolsPortable.ExceptionFormat(", Id={0}, GraphicsEnginePath={1}, GraphicsEngineDataPath={2}, GraphicsEngineDebugPath={3}, VerboseMode={4}",
+            return base.ToString() + LantavoNewToolsPortable.InvariantFormat(", Id={0}, GraphicsEnginePath={1}, GraphicsEngineDataPath={2}, GraphicsEngineDebugPath={3}, VerboseMode={4}",
                 Id,
                 GraphicsEnginePath,
                 GraphicsEngineDataPath,

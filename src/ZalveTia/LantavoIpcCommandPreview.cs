@@ -59,7 +59,7 @@ namespace De.Lantavo.Ipc
 
         public override string ToString()
         {
-            return base.ToString() + LantavoNewToolsPortable.ExceptionFormat(", PreviewWidth={0}, PreviewHeight={1}, OutputFile={2}, InputFile={3}, FileType={4}, PageIndex={5}, Rectangle={6}, Resolution={7}, DataWidth={8}, ImageDataFormat={9}",
+            return base.ToString() + LantavoNewToolsPortable.InvariantFormat(", PreviewWidth={0}, PreviewHeight={1}, OutputFile={2}, InputFile={3}, FileType={4}, PageIndex={5}, Rectangle={6}, Resolution={7}, DataWidth={8}, ImageDataFormat={9}",
                 PreviewWidth,
                 PreviewHeight,
                 OutputFile,

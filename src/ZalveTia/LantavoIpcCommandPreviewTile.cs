@@ -91,7 +91,7 @@ namespace De.Lantavo.Ipc
 
         public override string ToString()
         {
-            return base.ToString() + LantavoNewToolsPortable.ExceptionFormat(", PreviewWidth={0}, PreviewHeight={1}, InputFile={2}, FileType={3}, PageIndex={4}, Rectangle={5}, Resolution={6}, Tiles={7}, ImageDataFormat={8}",
+            return base.ToString() + LantavoNewToolsPortable.InvariantFormat(", PreviewWidth={0}, PreviewHeight={1}, InputFile={2}, FileType={3}, PageIndex={4}, Rectangle={5}, Resolution={6}, Tiles={7}, ImageDataFormat={8}",
                 PreviewWidth,
                 PreviewHeight,
                 InputFile,

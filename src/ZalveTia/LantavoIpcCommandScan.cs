@@ -43,7 +43,7 @@ namespace De.Lantavo.Ipc
 
         public override string ToString()
         {
-            return base.ToString() + Common.LantavoNewToolsPortable.ExceptionFormat(", ScannerParameter={0}, OutputSetupString={1}, PreviewDataWidth={2}",
+            return base.ToString() + Common.LantavoNewToolsPortable.InvariantFormat(", ScannerParameter={0}, OutputSetupString={1}, PreviewDataWidth={2}",
                 ScannerParameter,
                 OutputSetupString,
                 PreviewDataWidth);

@@ -45,7 +45,7 @@ namespace De.Lantavo.Ipc
 
         public override string ToString()
         {
-            return base.ToString() + Common.LantavoNewToolsPortable.ExceptionFormat(", Command={0}, GeneralParameter={1}, ScannerParameter={2}, JobParameter={3}",
+            return base.ToString() + Common.LantavoNewToolsPortable.InvariantFormat(", Command={0}, GeneralParameter={1}, ScannerParameter={2}, JobParameter={3}",
                 ScannerCommand,
                 GeneralParameter,
                 ScannerParameter,

@@ -47,7 +47,7 @@ namespace De.Lantavo.Ipc
 
         public override string ToString()
         {
-            return base.ToString() + LantavoNewToolsPortable.ExceptionFormat(", InputFile={0}, DoExtendedDetection={1}, DoDetectColor={2}",
+            return base.ToString() + LantavoNewToolsPortable.InvariantFormat(", InputFile={0}, DoExtendedDetection={1}, DoDetectColor={2}",
                 InputFile,
                 DoExtendedDetection,
                 DoDetectColor);

@@ -5,7 +5,7 @@ namespace De.Lantavo.Common
 {
     public static class LantavoNewToolsPortable
     {
-        public static string ExceptionFormat(string format, params object[] args)
+        public static string InvariantFormat(string format, params object[] args)
         {
             return string.Format(CultureInfo.InvariantCulture, format, args);
         }

@@ -36,7 +36,7 @@ namespace De.Lantavo.Ipc
 
         public override string ToString()
         {
-            return base.ToString() + Common.LantavoNewToolsPortable.ExceptionFormat(", InputSetupStrings={0}, OutputSetupString={1}", InputSetupStrings, OutputSetupString);
+            return base.ToString() + Common.LantavoNewToolsPortable.InvariantFormat(", InputSetupStrings={0}, OutputSetupString={1}", InputSetupStrings, OutputSetupString);
         }
     }
 
@@ -57,7 +57,7 @@ namespace De.Lantavo.Ipc
 
         public override string ToString()
         {
-            return base.ToString() + Common.LantavoNewToolsPortable.ExceptionFormat(", Success={0}, LogFile={1}", Success, LogFile);
+            return base.ToString() + Common.LantavoNewToolsPortable.InvariantFormat(", Success={0}, LogFile={1}", Success, LogFile);
         }
     }
 
@@ -90,7 +90,7 @@ namespace De.Lantavo.Ipc
 
         public override string ToString()
         {
-            return base.ToString() + Common.LantavoNewToolsPortable.ExceptionFormat(", FileDetail={0}, Complete={1}, LogFile={2}", FileDetail, Complete, LogFile);
+            return base.ToString() + Common.LantavoNewToolsPortable.InvariantFormat(", FileDetail={0}, Complete={1}, LogFile={2}", FileDetail, Complete, LogFile);
         }
     }
 
@@ -115,7 +115,7 @@ namespace De.Lantavo.Ipc
 
         public override string ToString()
         {
-            return base.ToString() + Common.LantavoNewToolsPortable.ExceptionFormat(", PageDetail={0}, Index={1}", PageDetail, IndexWithinPageDetails);
+            return base.ToString() + Common.LantavoNewToolsPortable.InvariantFormat(", PageDetail={0}, Index={1}", PageDetail, IndexWithinPageDetails);
         }
     }
 
@@ -137,7 +137,7 @@ namespace De.Lantavo.Ipc
 
         public override string ToString()
         {
-            return base.ToString() + Common.LantavoNewToolsPortable.ExceptionFormat(", Error={0}", Error);
+            return base.ToString() + Common.LantavoNewToolsPortable.InvariantFormat(", Error={0}", Error);
         }
     }
 
@@ -155,7 +155,7 @@ namespace De.Lantavo.Ipc
 
         public override string ToString()
         {
-            return base.ToString() + Common.LantavoNewToolsPortable.ExceptionFormat(", Progress={0}", Progress);
+            return base.ToString() + Common.LantavoNewToolsPortable.InvariantFormat(", Progress={0}", Progress);
         }
     }
 
@@ -176,7 +176,7 @@ namespace De.Lantavo.Ipc
 
         public override string ToString()
         {
-            return base.ToString() + Common.LantavoNewToolsPortable.ExceptionFormat(", FilePath={0}, PageIndex={1}", PageFilePath, PageIndex);
+            return base.ToString() + Common.LantavoNewToolsPortable.InvariantFormat(", FilePath={0}, PageIndex={1}", PageFilePath, PageIndex);
         }
     }
 
@@ -215,7 +215,7 @@ namespace De.Lantavo.Ipc
 
         public override string ToString()
         {
-            return (base.ToString() + Common.LantavoNewToolsPortable.ExceptionFormat(", DataFormat={0}", DataFormat));
+            return (base.ToString() + Common.LantavoNewToolsPortable.InvariantFormat(", DataFormat={0}", DataFormat));
         }
     }
 
@@ -283,7 +283,7 @@ namespace De.Lantavo.Ipc
 
         public override string ToString()
         {
-            return (base.ToString() + Common.LantavoNewToolsPortable.ExceptionFormat(", ColorSpace={3}, HistogramDataOne={0}, HistogramDataTwo={1}, HistogramDataThree={2}", HistogramDataThree, HistogramDataOne,
+            return (base.ToString() + Common.LantavoNewToolsPortable.InvariantFormat(", ColorSpace={3}, HistogramDataOne={0}, HistogramDataTwo={1}, HistogramDataThree={2}", HistogramDataThree, HistogramDataOne,
                 HistogramDataTwo, ColorSpace));
         }
     }
@@ -312,7 +312,7 @@ namespace De.Lantavo.Ipc
 
         public override string ToString()
         {
-            return base.ToString() + Common.LantavoNewToolsPortable.ExceptionFormat(", PrintObjectId={0}, CostTrackingData={1}", PrintObjectId, CostTrackingData);
+            return base.ToString() + Common.LantavoNewToolsPortable.InvariantFormat(", PrintObjectId={0}, CostTrackingData={1}", PrintObjectId, CostTrackingData);
         }
     }
 
@@ -334,7 +334,7 @@ namespace De.Lantavo.Ipc
 
         public override string ToString()
         {
-            return base.ToString() + Common.LantavoNewToolsPortable.ExceptionFormat(", ScannerStatus={0}", ScannerStatus);
+            return base.ToString() + Common.LantavoNewToolsPortable.InvariantFormat(", ScannerStatus={0}", ScannerStatus);
         }
     }
 }
