@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
 using System.IO.Pipes;
+using De.Lantavo.Common;
 
 namespace De.Lantavo.Ipc
 {
@@ -14,20 +15,19 @@ namespace De.Lantavo.Ipc
 
         void OnClientConnected(EventArgs e)
         {
-            Common.LantavoNewToolsPortable.Raise(ClientConnected, this, e);
+            ClientConnected.Raise(this, e);
         }
 
         Process _childProcess;
 
-        [Common.LantavoTraceEntryExitAttribute]
+        [Common.LantavoTraceEntryExit]
         public void Start(string clientProcessName, string pipeId, string arguments)
         {
             PipeId = pipeId;
             StartListeningThread();
             var arg = pipeId + " " + arguments;
             Common.LantavoTracer.TraceInfo("ProcessStart: {0} with arguments: {1}", clientProcessName, arg);
-            var programName = clientProcessName;
-            var processInfo = new ProcessStartInfo(programName, arg);
+            var processInfo = new ProcessStartInfo(clientProcessName, arg);
             processInfo.UseShellExecute = false;
             _childProcess = Process.Start(processInfo);
             _childProcess.PriorityClass = ProcessPriorityClass.BelowNormal;
@@ -42,7 +42,7 @@ namespace De.Lantavo.Ipc
             OnConnectionFailed(new LantavoIpcErrorEventArgs(null));
         }
 
-        [Common.LantavoTraceEntryExitAttribute]
+        [Common.LantavoTraceEntryExit]
         protected override void CreateAndConnectPipe()
         {
             NamedPipeServerStream newPipe = null;
@@ -99,7 +99,7 @@ namespace De.Lantavo.Ipc
             }
         }
 
-        [Common.LantavoTraceEntryExitAttribute]
+        [Common.LantavoTraceEntryExit]
         void CloseClientProcess()
         {
             ClientProcessIsClosing = true;
@@ -142,7 +142,7 @@ namespace De.Lantavo.Ipc
             }
         }
 
-        [Common.LantavoTraceEntryExitAttribute]
+        [Common.LantavoTraceEntryExit]
         public void Dispose()
         {
             Dispose(true);
