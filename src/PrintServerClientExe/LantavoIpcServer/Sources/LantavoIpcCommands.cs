@@ -283,8 +283,8 @@ namespace De.Lantavo.Ipc
 
         public override string ToString()
         {
-            return (base.ToString() + Common.LantavoNewToolsPortable.InvariantFormat(", ColorSpace={3}, HistogramDataOne={0}, HistogramDataTwo={1}, HistogramDataThree={2}", HistogramDataThree, HistogramDataOne,
-                HistogramDataTwo, ColorSpace));
+            return (base.ToString() + Common.LantavoNewToolsPortable.InvariantFormat(", ColorSpace={3}, HistogramDataOne={0}, HistogramDataTwo={1}, HistogramDataThree={2}", HistogramDataOne, HistogramDataTwo,
+                HistogramDataThree, ColorSpace));
         }
     }
 
